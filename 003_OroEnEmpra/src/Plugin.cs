@@ -58,7 +58,7 @@ namespace OroEnEmpra
         }
     }
 
-    // En Empra la rareza calculada se multiplica por 5.
+    // En Empra la rareza calculada se multiplica por PesoBase.
     [HarmonyPatch(typeof(RarityManager), nameof(RarityManager.CalculateRarity))]
     internal static class Recalculo
     {
@@ -69,7 +69,7 @@ namespace OroEnEmpra
         private static void Postfix(SelectableLevel __1, ref int __result)
         {
             if (Plugin.EsEmpra(__1))
-                __result = __result * 5;
+                __result = __result * Plugin.PesoBase;
         }
     }
 }
